@@ -10,6 +10,7 @@ using OSGeo.OSR;
 using GeoSite;
 using System.Windows.Forms;
 using System.IO;
+using ObveTia;
 
 namespace G4MGDAL
 {

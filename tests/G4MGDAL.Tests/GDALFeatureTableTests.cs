@@ -1,0 +1,27 @@
+using System.Data;
+using GIS4Mobile;
+using Xunit;
+
+namespace G4MGDAL.Tests
+{
+    public class GDALFeatureTableTests
+    {
+        [Fact]
+        public void GetDatasetGivesTheLayersPointsInWGS84()
+        {
+            string dir = TestData.NewFolder();
+            TestData.MakePointLayer("ESRI Shapefile", dir, "trees", "500000 6200000", "oak");
+            GDALFeatureTable tbl = new GDALFeatureTable("trees@ESRI Shapefiles|" + dir);
+            Assert.True(tbl.Open(new SyncLog(s => { })), tbl.ErrorMsg);
+            DataTable dt = new DataTable();
+            Assert.Equal(1, tbl.GetDataset(dt, p => { }, s => { }));
+            tbl.Close();
+
+            Assert.Equal("oak", dt.Rows[0]["name"]);
+            Assert.Equal("0", dt.Rows[0]["ROWID"]);
+            string[] latLon = ((myGeo)dt.Rows[0]["Geom"]).wkt(2).Replace("POINT (", "").TrimEnd(')').Split(' ');
+            Assert.Equal(55.9454, double.Parse(latLon[0], System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(9.0, double.Parse(latLon[1], System.Globalization.CultureInfo.InvariantCulture), 3);
+        }
+    }
+}
