@@ -22,6 +22,9 @@ namespace Gis4MobileGDAL
             this.lblLayer = new System.Windows.Forms.Label();
             this.txtLayer = new System.Windows.Forms.TextBox();
             this.cmdGetFeature = new System.Windows.Forms.Button();
+            this.lblThemeFolder = new System.Windows.Forms.Label();
+            this.txtThemeFolder = new System.Windows.Forms.TextBox();
+            this.cmdSync = new System.Windows.Forms.Button();
             this.txtLog = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -79,6 +82,29 @@ namespace Gis4MobileGDAL
             this.cmdGetFeature.Text = "Select...";
             this.cmdGetFeature.Click += new System.EventHandler(this.cmdGetFeature_Click);
             // 
+            // lblThemeFolder
+            // 
+            this.lblThemeFolder.Location = new System.Drawing.Point(12, 96);
+            this.lblThemeFolder.Name = "lblThemeFolder";
+            this.lblThemeFolder.Size = new System.Drawing.Size(100, 20);
+            this.lblThemeFolder.Text = "Theme folder";
+            // 
+            // txtThemeFolder
+            // 
+            this.txtThemeFolder.Location = new System.Drawing.Point(120, 93);
+            this.txtThemeFolder.Name = "txtThemeFolder";
+            this.txtThemeFolder.Size = new System.Drawing.Size(400, 20);
+            this.txtThemeFolder.TabIndex = 4;
+            // 
+            // cmdSync
+            // 
+            this.cmdSync.Location = new System.Drawing.Point(526, 91);
+            this.cmdSync.Name = "cmdSync";
+            this.cmdSync.Size = new System.Drawing.Size(90, 24);
+            this.cmdSync.TabIndex = 5;
+            this.cmdSync.Text = "Sync";
+            this.cmdSync.Click += new System.EventHandler(this.cmdSync_Click);
+            // 
             // txtLog
             // 
             this.txtLog.Location = new System.Drawing.Point(12, 130);
@@ -99,9 +125,13 @@ namespace Gis4MobileGDAL
             this.Controls.Add(this.lblLayer);
             this.Controls.Add(this.txtLayer);
             this.Controls.Add(this.cmdGetFeature);
+            this.Controls.Add(this.lblThemeFolder);
+            this.Controls.Add(this.txtThemeFolder);
+            this.Controls.Add(this.cmdSync);
             this.Controls.Add(this.txtLog);
             this.Name = "Form1";
             this.Text = "G4MGDAL";
+            this.Shown += new System.EventHandler(this.Form1_Shown);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -114,6 +144,9 @@ namespace Gis4MobileGDAL
         private System.Windows.Forms.Label lblLayer;
         private System.Windows.Forms.TextBox txtLayer;
         private System.Windows.Forms.Button cmdGetFeature;
+        private System.Windows.Forms.Label lblThemeFolder;
+        private System.Windows.Forms.TextBox txtThemeFolder;
+        private System.Windows.Forms.Button cmdSync;
         private System.Windows.Forms.TextBox txtLog;
     }
 }

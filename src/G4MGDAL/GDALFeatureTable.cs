@@ -371,6 +371,8 @@ namespace G4MGDAL
 
                                 string asciiChars = aEnc.GetString(asciiBytes);
                             }
+                            // An empty value leaves a date column (LastEdited) empty.
+                            if (strVal.Length == 0 && dtGis.Columns[fld.GisName].DataType == typeof(DateTime)) continue;
                             dr[fld.GisName] = strVal;
                         }
                     }

@@ -686,7 +686,8 @@ namespace G4MGDAL
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Fejl ved open:" + ex.Message);
+                if (!Setup.Settings.batchMode) MessageBox.Show("Fejl ved open:" + ex.Message);
+                ErrorMsg = "Fejl ved open:" + ex.Message;
                 return false;
             }
         }

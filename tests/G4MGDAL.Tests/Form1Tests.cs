@@ -12,7 +12,7 @@ namespace G4MGDAL.Tests
         {
             string dir = TestData.NewFolder();
             string shapes = System.IO.Path.Combine(dir, "shapes");
-            TestData.MakePointLayer("ESRI Shapefile", shapes, "trees", "550000 6200000", "oak");
+            TestData.MakePointLayer(TestData.NewShapeFolder(shapes), "trees", null, "550000 6200000", "oak");
             TestData.LoadSettings(dir, "ogrDriver=ESRI Shapefiles", "GDALDATASOURCE0=" + shapes, "Theme=Trees");
             List<string> listed = new List<string>();
             using (Form1 main = new Form1(false, ""))

@@ -10,7 +10,7 @@ namespace G4MGDAL.Tests
         public void GetDatasetGivesTheLayersPointsInWGS84()
         {
             string dir = TestData.NewFolder();
-            TestData.MakePointLayer("ESRI Shapefile", dir, "trees", "500000 6200000", "oak");
+            TestData.MakePointLayer(TestData.NewShapeFolder(dir), "trees", null, "500000 6200000", "oak");
             GDALFeatureTable tbl = new GDALFeatureTable("trees@ESRI Shapefiles|" + dir);
             Assert.True(tbl.Open(new SyncLog(s => { })), tbl.ErrorMsg);
             DataTable dt = new DataTable();

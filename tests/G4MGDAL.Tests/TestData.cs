@@ -30,25 +30,39 @@ namespace G4MGDAL.Tests
             return file;
         }
 
-        /// <summary>A layer in EPSG:25832 with these points (x y) and their "name" values.</summary>
-        public static void MakePointLayer(string driver, string source, string name, params string[] pointAndName)
+        /// <summary>
+        /// A point layer in EPSG:25832 in ds with fields name, imagefile and G4MID (and LASTEDITED
+        /// holding lastEdited on every row, unless that is null), one row per point ("x y") and name.
+        /// </summary>
+        public static void MakePointLayer(DataSource ds, string name, string lastEdited, params string[] pointAndName)
         {
-            Ogr.RegisterAll();
-            DataSource ds = Ogr.GetDriverByName(driver).CreateDataSource(source, null);
             SpatialReference srs = new SpatialReference("");
             srs.ImportFromEPSG(25832);
             Layer l = ds.CreateLayer(name, srs, wkbGeometryType.wkbPoint, null);
-            l.CreateField(new FieldDefn("name", FieldType.OFTString), 1);
+            foreach (string field in new[] { "name", "imagefile", "G4MID" })
+                l.CreateField(new FieldDefn(field, FieldType.OFTString), 1);
+            if (lastEdited != null) l.CreateField(new FieldDefn("LASTEDITED", FieldType.OFTDate), 1);
             for (int i = 0; i < pointAndName.Length; i += 2)
             {
                 Feature f = new Feature(l.GetLayerDefn());
                 f.SetField(f.GetFieldIndex("name"), pointAndName[i + 1]);
+                if (lastEdited != null)
+                {
+                    DateTime d = DateTime.Parse(lastEdited);
+                    f.SetField(f.GetFieldIndex("LASTEDITED"), d.Year, d.Month, d.Day, 0, 0, 0f, 0);
+                }
                 string wkt = "POINT (" + pointAndName[i] + ")";
                 f.SetGeometry(Ogr.CreateGeometryFromWkt(ref wkt, srs));
                 l.CreateFeature(f);
                 f.Dispose();
             }
             ds.Dispose();
+        }
+
+        public static DataSource NewShapeFolder(string folder)
+        {
+            Ogr.RegisterAll();
+            return Ogr.GetDriverByName("ESRI Shapefile").CreateDataSource(folder, null);
         }
 
         /// <summary>
