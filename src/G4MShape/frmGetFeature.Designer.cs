@@ -176,6 +176,7 @@ namespace G4MShape
             resources.ApplyResources(this.cmbCoordsys, "cmbCoordsys");
             this.cmbCoordsys.FormattingEnabled = true;
             this.cmbCoordsys.Name = "cmbCoordsys";
+            this.cmbCoordsys.SelectedIndexChanged += new System.EventHandler(this.cmbCoordsys_SelectedIndexChanged);
             // 
             // cmdOpenShape
             // 

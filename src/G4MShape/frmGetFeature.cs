@@ -325,9 +325,9 @@ namespace G4MShape
                     {
                     for (int i = 0; i < this.listBox1.Items.Count; i++)
                         {
-                        // This is a prefix match with no break, so the last matching entry wins.
-                        // For example, "roads" also matches "roads2 : Point25D".
-                        if (this.listBox1.Items[i].ToString().IndexOf(selName) == 0)
+                        // The entry of that name: "roads" selects "roads : Point25D", not
+                        // "roads2 : Point25D".
+                        if (this.listBox1.Items[i].ToString() == selName || this.listBox1.Items[i].ToString().IndexOf(selName + " : ") == 0)
                             this.listBox1.SelectedIndex = i;
                         }
                     }
@@ -675,26 +675,25 @@ namespace G4MShape
                             // loop only when a name matched.
                             l = null;
                             }
-                        // This is reached only when the exact-name lookup failed and the
-                        // ToolsQ.DanishTxt comparison matched.
-                        if (l != null)
+                        }
+                    // Reached when either lookup found the layer.
+                    if (l != null)
+                        {
+                        FeatureDefn fd2 = l.GetLayerDefn();
+                        // Passing 1 forces a real count even when the driver cannot give one
+                        // cheaply.
+                        if (l.GetFeatureCount(1) == 0)
                             {
-                            FeatureDefn fd2 = l.GetLayerDefn();
-                            // Passing 1 forces a real count even when the driver cannot give one
-                            // cheaply.
-                            if (l.GetFeatureCount(1) == 0)
-                                {
-                                // Indsæt en tom
-                                Feature f = new Feature(fd2);
-                                l.CreateFeature(f);
-                                // The new feature is flushed to disk before the dataset is
-                                // disposed below.
-                                l.SyncToDisk();
-                                f.Dispose();
-                                }
-                            fd2.Dispose();
-                            l.Dispose();
+                            // Indsæt en tom
+                            Feature f = new Feature(fd2);
+                            l.CreateFeature(f);
+                            // The new feature is flushed to disk before the dataset is
+                            // disposed below.
+                            l.SyncToDisk();
+                            f.Dispose();
                             }
+                        fd2.Dispose();
+                        l.Dispose();
                         }
                     owner.ogrDataSet.Dispose();
                     }
@@ -725,7 +724,7 @@ namespace G4MShape
                         {
                         // only create on first type
                         string s = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                        s = s.Replace("file:\\", "");
+                        s = s.Replace("file:\\", "").Replace("file:", "");
                         s = s.Replace("\\Debug","").Replace("\\Release", "");
                         while (!System.IO.Directory.Exists(s + @"\MapInfo") && s.Length > 5)
                             {

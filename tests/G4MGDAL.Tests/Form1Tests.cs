@@ -18,10 +18,10 @@ namespace G4MGDAL.Tests
             using (Form1 main = new Form1(false, ""))
             {
                 main.Show();
-                TestData.WithDialog(main, () => TestData.Find<Button>(main, "cmdGetFeature").PerformClick(), dialog =>
+                TestData.WithPicker(main, dialog =>
                 {
                     foreach (object item in TestData.Find<ListBox>(dialog, "listBox1").Items) listed.Add(item.ToString());
-                    dialog.DialogResult = DialogResult.Cancel;
+                    dialog.Close();
                 });
             }
             Assert.Equal(new[] { "trees : Point" }, listed);

@@ -97,7 +97,7 @@ namespace G4MGDAL.Tests
         [Fact]
         public void BatchSyncOfAPostGISLayerUpdatesARowWhoseLayerDateIsEmpty()
         {
-            string pg = Environment.GetEnvironmentVariable("G4M_PG") ?? "PG:host=localhost dbname=g4mtest user=postgres password=postgres";
+            string pg = TestData.PG;
             string dir = TestData.NewFolder(), themes = Path.Combine(dir, "themes");
             string table = "trees_" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Ogr.RegisterAll();

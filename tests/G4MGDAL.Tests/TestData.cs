@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Gis4MobileGDAL;
 using OSGeo.OGR;
 using OSGeo.OSR;
 using Xunit;
@@ -14,6 +18,14 @@ namespace G4MGDAL.Tests
     /// </summary>
     static class TestData
     {
+        // A table that fails to open says so in its ErrorMsg, not in a message box that would wait.
+        static TestData()
+        {
+            Setup.Settings.batchMode = true;
+        }
+
+        public static readonly string PG = "PG:host=localhost port=5432 dbname=g4mtest user=postgres password=postgres";
+
         public static string NewFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "g4mtest-" + Guid.NewGuid().ToString("N"));
@@ -66,26 +78,65 @@ namespace G4MGDAL.Tests
         }
 
         /// <summary>
-        /// Runs open, which shows a modal dialog, and hands that dialog to handle once it is up;
-        /// handle must close it.
+        /// Runs open, which shows a modal window, while a timer hands each window that comes up, in
+        /// turn, to the next step; a step must close its window, and may open more on the way.
         /// </summary>
-        public static void WithDialog(Form owner, Action open, Action<Form> handle)
+        public static void WithDialogs(Form owner, Action open, params Action<Form>[] steps)
         {
-            Timer t = new Timer { Interval = 200 };
+            HashSet<Form> seen = new HashSet<Form> { owner };
+            int next = 0;
+            Exception error = null;
+            DateTime end = DateTime.Now.AddSeconds(60);
+            Timer t = new Timer { Interval = 100 };
             t.Tick += (s, e) =>
             {
-                foreach (Form f in Application.OpenForms)
+                if (DateTime.Now > end)
                 {
-                    if (f == owner || !f.Visible) continue;
-                    t.Stop();
-                    handle(f);
+                    error = error ?? new TimeoutException("Windows still open: " + string.Join(", ", seen.Select(x => x.GetType().Name)));
+                    foreach (Form x in Application.OpenForms.Cast<Form>().Where(x => x != owner).Reverse().ToList()) x.Close();
                     return;
                 }
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && !seen.Contains(x));
+                if (f == null) return;
+                seen.Add(f);
+                Action<Form> step = next < steps.Length ? steps[next++] : x => { throw new Exception("Unexpected window " + x.GetType().Name + " " + x.Text); };
+                f.BeginInvoke((Action)(() =>
+                {
+                    try
+                    {
+                        step(f);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = error ?? ex;
+                        foreach (Form x in seen.Where(x => x != owner).Reverse().ToList()) x.Close();
+                    }
+                }));
             };
             t.Start();
             open();
             t.Dispose();
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+            Assert.Equal(steps.Length, next);
         }
+
+        /// <summary>Opens frmGetFeature from Form1's button and runs the steps on it and what it opens.</summary>
+        public static void WithPicker(Form1 main, params Action<Form>[] steps)
+        {
+            WithDialogs(main, () => Find<Button>(main, "cmdGetFeature").PerformClick(), steps);
+        }
+
+        /// <summary>A file dialog: the file name typed, then its accept button.</summary>
+        public static Action<Form> SaveAs(string file)
+        {
+            return dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+        }
+
+        public static readonly Action<Form> CloseIt = f => f.Close();
 
         public static T Find<T>(Control parent, string name) where T : Control
         {
