@@ -479,11 +479,10 @@ namespace G4MGDAL
                                 }
                                 else
                                 {
-                                    // Strings longer than a positive field width are cut to width
-                                    // minus one, e.g. width 10 keeps 9 characters; a width of 0
-                                    // means no limit is applied.
+                                    // Strings longer than a positive field width are cut to the
+                                    // width; a width of 0 means no limit is applied.
                                     if (strValue.Length > fdef.GetWidth() && fdef.GetWidth() > 0)
-                                        strValue = strValue.Substring(0, fdef.GetWidth() - 1);
+                                        strValue = strValue.Substring(0, fdef.GetWidth());
                                     m_feat.SetField(fid, strValue);
                                     strSQL.Append(" " + fld.GisName + "=" + strValue);
                                 }

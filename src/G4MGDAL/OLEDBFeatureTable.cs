@@ -33,6 +33,8 @@ namespace G4MGDAL
 
         private string SpatialColumnName = "";
 
+        private string m_GeoWKT = "";
+
         private int fidG4MID = -1;
 
         private int fidLASTEDIT = -1;
@@ -426,7 +428,7 @@ namespace G4MGDAL
                 m_InputCRS.ImportFromEPSG(4326);
                 if (ConnectOLEDB())
                 {
-                    if (objDB.ConnectionString.IndexOf("Ora") >= 0)
+                    if (objDB.ToString().IndexOf("Ora") >= 0)
                     {
                         try
                         {
@@ -545,7 +547,7 @@ namespace G4MGDAL
                             }
                             continue;
                         }
-                        if (!(dbType == DbType.DateTime && objDB.ConnectionString.IndexOf("Ora") >= 0))
+                        if (!(dbType == DbType.DateTime && objDB.ToString().IndexOf("Ora") >= 0))
                         {
                             colList = colList + "," + Name + "." + text2 + " AS " + text2;
                         }
@@ -639,16 +641,24 @@ namespace G4MGDAL
                             }
                         }
                         cmdText2 = "select is_identity from sys.columns where object_id=object_id('" + Name.Replace("'", "''") + "') and name='" + UniqColName.Replace("'", "''") + "'";
-                        using (DbCommand dbCommand3 = objDB.CreateCommand())
+                        try
                         {
-                            dbCommand3.CommandText = cmdText2;
-                            using (DbDataReader dbDataReader3 = dbCommand3.ExecuteReader())
+                            using (DbCommand dbCommand3 = objDB.CreateCommand())
                             {
-                                if (dbDataReader3.Read())
+                                dbCommand3.CommandText = cmdText2;
+                                using (DbDataReader dbDataReader3 = dbCommand3.ExecuteReader())
                                 {
-                                    UniqColAutoincr = (bool)dbDataReader3[0];
+                                    if (dbDataReader3.Read())
+                                    {
+                                        UniqColAutoincr = (bool)dbDataReader3[0];
+                                    }
                                 }
                             }
+                        }
+                        catch (Exception)
+                        {
+                            // Only SQL Server has sys.columns.
+                            UniqColAutoincr = false;
                         }
                     }
                     else
@@ -750,7 +760,7 @@ namespace G4MGDAL
                                 DataColumn dataColumn = dt.Columns[num2];
                                 if (dataColumn.ColumnName == "Geom")
                                 {
-                                    if (objDB.ConnectionString.IndexOf("Ora") >= 0)
+                                    if (objDB.ToString().IndexOf("Ora") >= 0)
                                     {
                                         string text2 = dbDataReader.GetString(dbDataReader.GetOrdinal("GML"));
                                         myGeo objGeo = null;
@@ -845,7 +855,7 @@ namespace G4MGDAL
                     WriteLog("Geo " + myGeo.geoType + " '" + SpatialColumnName + "'");
                     if (SpatialColumnName != "")
                     {
-                        if (objDB.ConnectionString.IndexOf("Ora") >= 0)
+                        if (objDB.ToString().IndexOf("Ora") >= 0)
                         {
                             string text4 = GeoGDOValue(myGeo);
                             WriteLog("Geovalue: " + text4);
@@ -1057,6 +1067,13 @@ namespace G4MGDAL
                     WriteLog(text);
                     DbCommand dbCommand = objDB.CreateCommand();
                     dbCommand.CommandText = text;
+                    if (text.IndexOf(":G4MGEOM") >= 0)
+                    {
+                        DbParameter geom = dbCommand.CreateParameter();
+                        geom.ParameterName = "G4MGEOM";
+                        geom.Value = m_GeoWKT;
+                        dbCommand.Parameters.Add(geom);
+                    }
                     if (dbCommand.ExecuteNonQuery() == 0)
                     {
                         throw new Exception("Fejl ved update - ingen records opdateret ");
@@ -1114,14 +1131,23 @@ namespace G4MGDAL
             }
         }
 
+        /// <summary>
+        /// Oracle's SQL for the row's geometry, read in WGS84, in the table's SRID; the WKT is
+        /// bound as :G4MGEOM.
+        /// </summary>
         private string GeoGDOValue(myGeo objGeo)
         {
-            return "";
+            m_GeoWKT = objGeo.wkt(2);
+            if (SRID == "4326" || SRID == "8307")
+            {
+                return "SDO_GEOMETRY(:G4MGEOM^" + SRID + ")";
+            }
+            return "SDO_CS.TRANSFORM(SDO_GEOMETRY(:G4MGEOM^4326)^" + SRID + ")";
         }
 
         private string MakeDateSQL(DateTime dt)
         {
-            if (DATASOURCE.ToLower().IndexOf("Ora") >= 0)
+            if (objDB.ToString().IndexOf("Ora") >= 0)
             {
                 return "TO_DATE('" + dt.ToString("yyyy-MM-dd HH:mm:ss") + "'^'YYYY-MM-DD HH24:MI:SS')";
             }

@@ -23,5 +23,22 @@ namespace G4MGDAL.Tests
             Assert.Equal(55.9454, double.Parse(latLon[0], System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(9.0, double.Parse(latLon[1], System.Globalization.CultureInfo.InvariantCulture), 3);
         }
+
+        [Fact]
+        public void UpdateByDatarowHandlerCutsAStringToTheFieldWidth()
+        {
+            string dir = TestData.NewFolder();
+            TestData.MakePointLayer(TestData.NewShapeFolder(dir), "trees", null, "500000 6200000", "oak");
+            GDALFeatureTable tbl = new GDALFeatureTable("trees@ESRI Shapefiles|" + dir);
+            tbl.Open(new SyncLog(s => { }));
+            DataTable dt = new DataTable();
+            tbl.GetDataset(dt, p => { }, s => { });
+            dt.Rows[0]["name"] = "abcdefghijkl";
+            Assert.Equal(1, tbl.UpdateByDatarowHandler(dt.Rows[0], false, false, "0", s => { }));
+            DataTable after = new DataTable();
+            tbl.GetDataset(after, p => { }, s => { });
+            tbl.Close();
+            Assert.Equal("abcdefghij", after.Rows[0]["name"]);
+        }
     }
 }

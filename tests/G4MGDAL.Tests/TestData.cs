@@ -43,7 +43,7 @@ namespace G4MGDAL.Tests
         }
 
         /// <summary>
-        /// A point layer in EPSG:25832 in ds with fields name, imagefile and G4MID (and LASTEDITED
+        /// A point layer in EPSG:25832 in ds with fields name (10 wide), imagefile and G4MID (and LASTEDITED
         /// holding lastEdited on every row, unless that is null), one row per point ("x y") and name.
         /// </summary>
         public static void MakePointLayer(DataSource ds, string name, string lastEdited, params string[] pointAndName)
@@ -51,7 +51,10 @@ namespace G4MGDAL.Tests
             SpatialReference srs = new SpatialReference("");
             srs.ImportFromEPSG(25832);
             Layer l = ds.CreateLayer(name, srs, wkbGeometryType.wkbPoint, null);
-            foreach (string field in new[] { "name", "imagefile", "G4MID" })
+            FieldDefn nameField = new FieldDefn("name", FieldType.OFTString);
+            nameField.SetWidth(10);
+            l.CreateField(nameField, 1);
+            foreach (string field in new[] { "imagefile", "G4MID" })
                 l.CreateField(new FieldDefn(field, FieldType.OFTString), 1);
             if (lastEdited != null) l.CreateField(new FieldDefn("LASTEDITED", FieldType.OFTDate), 1);
             for (int i = 0; i < pointAndName.Length; i += 2)
