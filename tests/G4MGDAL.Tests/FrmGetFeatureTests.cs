@@ -121,38 +121,47 @@ namespace G4MGDAL.Tests
         }
 
         /// <summary>
-        /// cmdNewShape with the driver that has that index, saving file in a new folder; the new
-        /// layer is picked and opens. Returns the folder.
+        /// With that driver, the button's file dialog chooses file in folder, then OK; the layer
+        /// picked is the file's and it opens. more handles the windows that come up after the dialog.
         /// </summary>
-        static string CreateNewFile(string driver, int index, string file)
+        static void PickThroughFileDialog(string driver, string folder, string button, string file, params Action<Form>[] more)
         {
-            string folder = TestData.NewFolder();
-            TestData.LoadSettings(folder, "ogrDriver=" + driver, "GDALDATASOURCE" + index + "=" + folder, "Theme=Trees");
+            TestData.LoadSettings(folder, "ogrDriver=" + driver, "Theme=Trees");
             using (Form1 main = new Form1(false, ""))
             {
                 main.Show();
-                TestData.WithPicker(main, dialog =>
+                Action<Form> picker = dialog =>
                 {
-                    Click(dialog, "cmdNewShape");
+                    Click(dialog, button);
                     Click(dialog, "button1");
-                }, TestData.SaveAs(Path.Combine(folder, file)), TestData.CloseIt);
-                Assert.Equal("Trees@" + driver + "|" + folder, PickedLayer(main));
+                };
+                TestData.WithPicker(main, new[] { picker, TestData.ChooseFile(Path.Combine(folder, file)) }.Concat(more).ToArray());
+                Assert.Equal(Path.GetFileNameWithoutExtension(file) + "@" + driver + "|" + folder, PickedLayer(main));
                 Assert.True(Opens(PickedLayer(main)));
             }
-            return folder;
+        }
+
+        [Fact]
+        public void PickAShapefileThroughTheOpenDialog()
+        {
+            string folder = TestData.NewFolder();
+            TestData.MakePointLayer(TestData.NewShapeFolder(folder), "trees", null, "500000 6200000", "oak");
+            PickThroughFileDialog("ESRI Shapefiles", folder, "cmdOpenShape", "trees.shp");
         }
 
         [Fact]
         public void CreateANewShapefileInAFolderWithNone()
         {
-            string folder = CreateNewFile("ESRI Shapefiles", 0, "Trees.shp");
+            string folder = TestData.NewFolder();
+            PickThroughFileDialog("ESRI Shapefiles", folder, "cmdNewShape", "Trees.shp", TestData.CloseIt);
             Assert.True(File.Exists(Path.Combine(folder, "Trees.shp")));
         }
 
         [Fact]
         public void CreateANewMapInfoTableFromTheTemplateWithOneEmptyFeature()
         {
-            string folder = CreateNewFile("MapInfo File", 6, "Trees.TAB");
+            string folder = TestData.NewFolder();
+            PickThroughFileDialog("MapInfo File", folder, "cmdNewShape", "Trees.TAB", TestData.CloseIt);
             DataSource ds = Ogr.Open(Path.Combine(folder, "Trees.TAB"), 0);
             Assert.Equal(1, ds.GetLayerByIndex(0).GetFeatureCount(1));
             ds.Dispose();

@@ -130,7 +130,7 @@ namespace G4MGDAL.Tests
         }
 
         /// <summary>A file dialog: the file name typed, then its accept button.</summary>
-        public static Action<Form> SaveAs(string file)
+        public static Action<Form> ChooseFile(string file)
         {
             return dialog =>
             {
