@@ -58,7 +58,7 @@ namespace Gis4MobileGDAL
             {
                 string msg = "";
                 objOleDB = OLEDBFeatureTable.ConnectDB(source, out msg);
-                if (objOleDB == null) AddLog("Connect failed " + source + ": " + msg);
+                if (objOleDB == null) AddLog("Connect failed: " + msg);
                 return objOleDB != null;
             }
             if (driver == "ESRI Shapefiles") driver = "ESRI Shapefile";
@@ -116,7 +116,7 @@ namespace Gis4MobileGDAL
         {
             SaveSettings();
             string spec = txtLayer.Text;
-            AddLog("Sync " + txtTheme.Text + " with " + spec);
+            AddLog("Sync " + txtTheme.Text + " with " + spec.Split('|')[0]);
             G4MFeatureTable tbl;
             int p = spec.IndexOf('@'), q = spec.IndexOf('|', p + 1);
             string driver = (p > 0 && q > p) ? spec.Substring(p + 1, q - p - 1) : "";
@@ -130,6 +130,7 @@ namespace Gis4MobileGDAL
             if (!tbl.Open(new SyncLog(AddLog)))
             {
                 AddLog("Open failed: " + tbl.ErrorMsg);
+                tbl.Close();
                 return;
             }
             DataTable gis = new DataTable();
