@@ -39,6 +39,8 @@ namespace G4MGDAL
 
         private int fidLASTEDIT = -1;
 
+        private string LastEditColName = "";
+
         private int fidCREATEDT = -1;
 
         private string UniqColName = "";
@@ -550,6 +552,10 @@ namespace G4MGDAL
                         if (!(dbType == DbType.DateTime && objDB.ToString().IndexOf("Ora") >= 0))
                         {
                             colList = colList + "," + Name + "." + text2 + " AS " + text2;
+                            if (text2.ToUpper() == "LAST_EDITED" || text2.ToUpper() == "LASTEDITED")
+                            {
+                                LastEditColName = text2;
+                            }
                         }
                         if (text2.ToUpper() == "G4MID")
                         {
@@ -753,7 +759,12 @@ namespace G4MGDAL
                             }
                             if (fidG4MID >= 0)
                             {
-                                dataRow["G4MID"] = dbDataReader.GetValue(fidG4MID).ToString();
+                                dataRow["G4MID"] = dbDataReader.GetValue(dbDataReader.GetOrdinal("G4MID")).ToString();
+                            }
+                            DateTime dteLE;
+                            if (LastEditColName.Length > 0 && DateTime.TryParse(dbDataReader.GetValue(dbDataReader.GetOrdinal(LastEditColName)).ToString(), out dteLE))
+                            {
+                                dataRow["LastEdited"] = dteLE;
                             }
                             for (int num2 = 1; num2 < dt.Columns.Count; num2++)
                             {
@@ -1053,7 +1064,10 @@ namespace G4MGDAL
                             columns.Add(UniqColName);
                             long num3 = (MaxUniqVal = MaxUniqVal + 1);
                             values.Add(num3.ToString());
-                            text = "SET IDENTITY_INSERT " + Name + " ON;";
+                            if (objDB.ConnectionString.Contains("SQLOLEDB"))
+                            {
+                                text = "SET IDENTITY_INSERT " + Name + " ON;";
+                            }
                         }
                         text += "insert into ";
                         if (strSchema.Length > 0)
