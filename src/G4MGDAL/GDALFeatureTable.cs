@@ -52,9 +52,8 @@ namespace G4MGDAL
                 if (types.Length ==2)
                 {
                     driver = types[0];
-                    // IndexOf returns more than 0 only if "shape" is not at the start, so a driver
-                    // string starting with "shape" keeps its given name.
-                    if (driver.ToLower().IndexOf("shape")> 0)
+                    // Any driver string with "shape" in it, at the start too, means shapefiles.
+                    if (driver.ToLower().IndexOf("shape")>= 0)
                     {
                         driver = "ESRI ShapeFile";
                     }
@@ -215,10 +214,10 @@ namespace G4MGDAL
                     ctrf.SetOperation(trf2LatLon);
                     trfSwap = new OSGeo.OSR.CoordinateTransformation(null, null, ctrf);
 
-                    // Transforms are built only when the layer's geographic CRS differs from
-                    // WGS84; if it already matches, geometries pass through untransformed and the
-                    // axis swap is also skipped on both read and write.
-                    if (m_InputCRS != null && m_CRS != null && m_InputCRS.IsSameGeogCS(m_CRS) == 0)
+                    // Transforms are built when the layer's CRS is projected or its geographic CRS
+                    // differs from WGS84; a WGS84 lat/lon layer passes through untransformed and
+                    // the axis swap is also skipped on both read and write.
+                    if (m_InputCRS != null && m_CRS != null && (m_InputCRS.IsSameGeogCS(m_CRS) == 0 || m_CRS.IsGeographic() == 0))
                     {
                         m_CRS.DemoteTo2D(""); //not sure if this user in old drivers
                         m_Transform = new OSGeo.OSR.CoordinateTransformation(m_InputCRS, m_CRS);
@@ -446,7 +445,7 @@ namespace G4MGDAL
                     if (fid >= 0)
                     {
                         FieldDefn fdef = m_feat.GetFieldDefnRef(fid);
-                        if (value == null)      //Set to no value	
+                        if (value == null || value == DBNull.Value)      //Set to no value	
                         {
                             if (fdef.IsNullable() == 0 && fdef.GetTypeName().ToLower().IndexOf("string") >= 0)
                                 m_feat.SetField(fid, "");
@@ -575,11 +574,12 @@ namespace G4MGDAL
                 {
                     int nn = m_lyr.SetFeature(m_feat);
                     base.WriteLog("Update row setFeature returns " + nn.ToString());
+                    if (nn != 0) throw new Exception("The layer refused the update (" + nn.ToString() + ")");
                     nn = m_lyr.SyncToDisk();
                     base.WriteLog("Sync returns " + nn.ToString());
                 }
-                else
-                    m_lyr.CreateFeature(m_feat);
+                else if (m_lyr.CreateFeature(m_feat) != 0)
+                    throw new Exception("The layer refused the insert");
                 return 1;
             }
             catch (System.Exception ex)

@@ -148,6 +148,7 @@ namespace G4MGDAL
                     objOleDB.Open();
                     if (objOleDB.State == ConnectionState.Open)
                     {
+                        connectString = location;
                         message = "OLEDB";
                         return objOleDB;
                     }
@@ -303,7 +304,11 @@ namespace G4MGDAL
                 }
                 else if (dataTable.Columns.IndexOf("DATA_TYPE") >= 0)
                 {
-                    dbType = (DbType)int.Parse(row["DATA_TYPE"].ToString());
+                    OleDbType oleDbType = (OleDbType)int.Parse(row["DATA_TYPE"].ToString());
+                    if (Enum.IsDefined(typeof(OleDbType), oleDbType))
+                    {
+                        dbType = new OleDbParameter("", oleDbType).DbType;
+                    }
                 }
                 int num = 0;
                 if (dataTable.Columns.IndexOf("CHARACTER_MAXIMUM_LENGTH") >= 0)
@@ -318,26 +323,29 @@ namespace G4MGDAL
                 fields.Add(item);
             }
             dataTable.Dispose();
-            string cmdText = "select SDO_UTIL.TO_GMLGEOMETRY(" + strTable + "." + text + ") AS GML ";
-            cmdText = cmdText + " FROM " + strTable;
-            DbCommand dbCommand = objOraDB.CreateCommand();
-            dbCommand.CommandText = cmdText;
-            using (DbDataReader dbDataReader = dbCommand.ExecuteReader())
+            if (objOraDB != null && text != "")
             {
-                if (dbDataReader.Read())
+                string cmdText = "select SDO_UTIL.TO_GMLGEOMETRY(" + strTable + "." + text + ") AS GML ";
+                cmdText = cmdText + " FROM " + strTable;
+                DbCommand dbCommand = objOraDB.CreateCommand();
+                dbCommand.CommandText = cmdText;
+                using (DbDataReader dbDataReader = dbCommand.ExecuteReader())
                 {
-                    string gml = dbDataReader.GetString(dbDataReader.GetOrdinal("GML"));
-                    if (gml.ToLower().IndexOf("polyg") >= 0)
+                    if (dbDataReader.Read() && !dbDataReader.IsDBNull(dbDataReader.GetOrdinal("GML")))
                     {
-                        geom.Add("polygon");
-                    }
-                    else if (gml.ToLower().IndexOf("line") >= 0)
-                    {
-                        geom.Add("linestring");
-                    }
-                    else if (gml.ToLower().IndexOf("poi") >= 0)
-                    {
-                        geom.Add("point");
+                        string gml = dbDataReader.GetString(dbDataReader.GetOrdinal("GML"));
+                        if (gml.ToLower().IndexOf("polyg") >= 0)
+                        {
+                            geom.Add("polygon");
+                        }
+                        else if (gml.ToLower().IndexOf("line") >= 0)
+                        {
+                            geom.Add("linestring");
+                        }
+                        else if (gml.ToLower().IndexOf("poi") >= 0)
+                        {
+                            geom.Add("point");
+                        }
                     }
                 }
             }
@@ -413,7 +421,8 @@ namespace G4MGDAL
 
         public override void Close()
         {
-            if (objDB != null)
+            // The connection ConnectDB keeps is shared by the tables of that source: it stays open.
+            if (objDB != null && objDB != objOraDB && objDB != objOleDB)
             {
                 objDB.Dispose();
             }
@@ -686,7 +695,7 @@ namespace G4MGDAL
                         }
                     }
                     m_CRS = new OSGeo.OSR.SpatialReference("");
-                    if (SRID.Length > 4)
+                    if (SRID.Length > 3 && SRID != "8307")
                     {
                         m_CRS.ImportFromEPSG(int.Parse(SRID));
                     }
@@ -773,6 +782,10 @@ namespace G4MGDAL
                                 {
                                     if (objDB.ToString().IndexOf("Ora") >= 0)
                                     {
+                                        if (dbDataReader.IsDBNull(dbDataReader.GetOrdinal("GML")))
+                                        {
+                                            continue;
+                                        }
                                         string text2 = dbDataReader.GetString(dbDataReader.GetOrdinal("GML"));
                                         myGeo objGeo = null;
                                         util.GetGeoFromGMLOrWKT(text2, ref objGeo);

@@ -19,9 +19,9 @@ namespace G4MGDAL
             bool batch = false;
             foreach (var a in args)
             {
-                // Matching is by substring, case-insensitive, so any argument containing "-g"
-                // (including "-f=...-g...") switches on batch mode.
-                if (a.ToLower().IndexOf("-g") >=0)
+                // Case-insensitive; an argument starting with "-g" switches on batch mode, one
+                // such as "-f=my-gis.cfg" does not.
+                if (a.ToLower().IndexOf("-g") ==0)
                 {
                     batch = true;
                 }

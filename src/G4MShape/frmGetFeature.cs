@@ -406,6 +406,7 @@ namespace G4MShape
             cmbCoordsys.Items.Clear();
             cmbCoordsys.Items.Add("EPSG:4326 (Lat,Lon,WGS 84");
             cmbCoordsys.Items.Add("EPSG:7416 (ETRS89 med kote");
+            if (epsg == 7416) cmbCoordsys.SelectedIndex = 1;
             for (int i = 28; i < 38; i++)
                 {
                 cmbCoordsys.Items.Add("EPSG:258"+i.ToString()+ " (UTM Zone "+i.ToString()+" N");
@@ -564,8 +565,10 @@ namespace G4MShape
                             OleDb.OleDbConnection conn = (OleDb.OleDbConnection)owner.objOleDB;
                             // COUNTER is the Access autonumber type.
                             string qr = "CREATE TABLE " + txtFeatureName.Text + " (G4MID CHAR(36),ID COUNTER NOT NULL)";
-                            OleDb.OleDbCommand cmd = new OleDb.OleDbCommand(qr, conn);
-                            cmd.ExecuteNonQuery();
+                            using (OleDb.OleDbCommand cmd = new OleDb.OleDbCommand(qr, conn))
+                                {
+                                cmd.ExecuteNonQuery();
+                                }
                             Forms.MessageBox.Show("Feature created");
                             this.tabControl1.SelectedIndex = 0;
                             }
@@ -591,8 +594,8 @@ namespace G4MShape
                                 " values ('TABLE_NAME','GEOMETRY', sdo_dim_array(sdo_dim_element('X',-180,180,0.005),sdo_dim_element('Y',-180,180,0.005)), 4326)";
                                 // string.Replace is case-sensitive. Only the uppercase placeholder
                                 // is replaced; the lowercase table_name column in the insert list
-                                // is left alone.
-                                qr = qr.Replace("TABLE_NAME", txtFeatureName.Text);
+                                // is left alone. Oracle keeps the table's name in upper case.
+                                qr = qr.Replace("TABLE_NAME", txtFeatureName.Text.ToUpper());
                                 using (OracleCommand cmd = new OracleCommand(qr, conn))
                                     {
                                     cmd.ExecuteNonQuery();
@@ -609,6 +612,8 @@ namespace G4MShape
                 }
             catch (Exception e2)
                 {
+                // A failed create leaves no data source open.
+                if (owner.ogrDataSet != null) owner.ogrDataSet.Dispose();
                 MessageBox.Show(e2.Message);
                 }
             }

@@ -101,6 +101,22 @@ namespace G4MGDAL.Tests
         }
 
         [Fact]
+        public void ASavedEpsgCodeOfTheListIsSelectedAndKept()
+        {
+            TestData.LoadSettings(TestData.NewFolder(), "ogrDriver=PostgreSQL", "SRS=7416", "Theme=Roads");
+            using (Form1 main = new Form1(false, ""))
+            {
+                main.Show();
+                TestData.WithPicker(main, dialog =>
+                {
+                    Assert.StartsWith("EPSG:7416 ", TestData.Find<ComboBox>(dialog, "cmbCoordsys").Text);
+                    Click(dialog, "button2");
+                });
+            }
+            Assert.Equal("7416", Setup.Settings.GetValue("SRS"));
+        }
+
+        [Fact]
         public void CreateASQLiteLayerBesideALongerNameSelectsItsOwnEntry()
         {
             string file = Path.Combine(TestData.NewFolder(), "gis.sqlite");

@@ -42,20 +42,26 @@ namespace G4MGDAL.Tests
             return file;
         }
 
-        /// <summary>
-        /// A point layer in EPSG:25832 in ds with fields name (10 wide), imagefile and G4MID (and LASTEDITED
-        /// holding lastEdited on every row, unless that is null), one row per point ("x y") and name.
-        /// </summary>
         public static void MakePointLayer(DataSource ds, string name, string lastEdited, params string[] pointAndName)
         {
+            MakePointLayer(ds, 25832, name, lastEdited, pointAndName);
+        }
+
+        /// <summary>
+        /// A point layer in that EPSG code in ds with fields name (10 wide), imagefile, G4MID and height (and
+        /// LASTEDITED holding lastEdited on every row, unless that is null), one row per point ("x y") and name.
+        /// </summary>
+        public static void MakePointLayer(DataSource ds, int epsg, string name, string lastEdited, params string[] pointAndName)
+        {
             SpatialReference srs = new SpatialReference("");
-            srs.ImportFromEPSG(25832);
+            srs.ImportFromEPSG(epsg);
             Layer l = ds.CreateLayer(name, srs, wkbGeometryType.wkbPoint, null);
             FieldDefn nameField = new FieldDefn("name", FieldType.OFTString);
             nameField.SetWidth(10);
             l.CreateField(nameField, 1);
             foreach (string field in new[] { "imagefile", "G4MID" })
                 l.CreateField(new FieldDefn(field, FieldType.OFTString), 1);
+            l.CreateField(new FieldDefn("height", FieldType.OFTInteger), 1);
             if (lastEdited != null) l.CreateField(new FieldDefn("LASTEDITED", FieldType.OFTDate), 1);
             for (int i = 0; i < pointAndName.Length; i += 2)
             {
